@@ -1,0 +1,35 @@
+using System;
+using System.Drawing;
+using System.IO;
+
+
+namespace ShadowStream.Modules
+{
+    public class JasonToString
+    {
+        public System.Drawing.Bitmap Base64StringToBitmap(string base64String)
+        {
+            // Throws FormatException if the text is not valid Base64.
+            byte[] imageBytes = Convert.FromBase64String(base64String);
+            using (var ms = new MemoryStream(imageBytes))
+            {
+                // GDI+ needs the source stream kept open for the Bitmap's lifetime, so the result
+                // must not be used after this stream is disposed.
+                return new System.Drawing.Bitmap(ms);
+            }
+        }
+
+        public string BitmapToBase64String(System.Drawing.Bitmap bitmap)
+        {
+            using (var ms = new MemoryStream())
+            {
+                // PNG keeps the image lossless, so the round trip through Base64 does not lose
+                // detail.
+                bitmap.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
+                byte[] imageBytes = ms.ToArray();
+                return Convert.ToBase64String(imageBytes);
+            }
+        }
+
+    }
+}
