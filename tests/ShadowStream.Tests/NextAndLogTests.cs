@@ -1,0 +1,16 @@
+using ModuleManager.Modules;
+using Xunit;
+
+namespace ShadowStream.Tests
+{
+    public class NextAndLogTests
+    {
+        [Fact]
+        public void ReplaceFirstChangesOnlyTheFirstMatch()
+        {
+            var conversions = new StringConversions();
+            Assert.Equal("G:/Films\\Movie.mp4", conversions.ReplaceFirst("G:\\Films\\Movie.mp4", '\\', '/'));
+            Assert.Equal("Movie.mp4", conversions.ReplaceFirst("Movie.mp4", '\\', '/'));
+        }
+    }
+}
