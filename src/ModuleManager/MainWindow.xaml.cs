@@ -74,6 +74,7 @@ namespace ModuleManager
             
             InitializeComponent();
             
+            log.EntryAdded += logWin.AddLogEntry;
             logWin.Show();
             
             LogIn loginWindow = new LogIn();

@@ -33,9 +33,15 @@ namespace ShadowStream.LogHelper
             AddEntry(logEntry);
         }
 
+        /// <summary>
+        /// Raised with each new entry, so an open log window can show it.
+        /// </summary>
+        public event Action<string> EntryAdded;
+
         private void AddEntry(string entry)
         {
                 logEntries.Add(entry);
+                EntryAdded?.Invoke(entry);
         }
 
         /// <summary>

@@ -50,7 +50,7 @@ namespace ShadowStream.Views
 
         private void Muvie_Click(object sender, RoutedEventArgs e) => ShowSublist("Muvie");
         private void Serie_Click(object sender, RoutedEventArgs e) => ShowSublist("Serie");
-        private void Photo_Click(object sender, RoutedEventArgs e) => ShowSublist("Photo");
+        private void Photo_Click(object sender, RoutedEventArgs e) => ShowSublist("Photos");
         private void Music_Click(object sender, RoutedEventArgs e) => ShowSublist("Music");
         /// <summary>
         /// Calls RecivePlaylist with no playlist so the owner can return without adding one.
