@@ -21,9 +21,8 @@ public static class VideoFrameExtractor
             // Must run before any LibVLC object is created so the native libraries are loaded.
             Core.Initialize();
 
-            // GetTempFileName creates an empty file itself; the snapshot goes to a second name
-            // with ".png" appended.
-            string path = Path.GetTempFileName() + ".png";
+            // A new name in the temp folder; only the snapshot itself creates the file.
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".png");
 
             using (var libVLC = new LibVLC("--no-xlib"))
             using (var media = new Media(libVLC, videoPath))
@@ -31,8 +30,9 @@ public static class VideoFrameExtractor
             {
                 player.Play();
 
-                // Seeking is only honoured once playback has started, so wait for IsPlaying first.
-                while (!player.IsPlaying)
+                // Seeking is only honoured once playback has started, so wait for IsPlaying first,
+                // or for the end or an error when the video never plays.
+                while (!player.IsPlaying && player.State != VLCState.Ended && player.State != VLCState.Error)
                     Thread.Sleep(10);
 
                 // 6666 ms is about 6.7 seconds into the video; shorter videos may not reach this
@@ -66,6 +66,9 @@ public static class VideoFrameExtractor
                 player.Stop();
             }
         
+
+            // Not awaited; the temp file is removed about 60 seconds later, even when loading fails.
+            DeleteFileLaterAsync(path);
 
             if (!File.Exists(path))
                 throw new FileNotFoundException("Snapshot file not found", path);
@@ -113,8 +116,6 @@ public static class VideoFrameExtractor
                 }
             });
 
-            // Not awaited; the temp file is removed about 60 seconds later.
-            DeleteFileLaterAsync(path);
             return bitmapImage;
         }
         catch (Exception ex)

@@ -54,6 +54,7 @@ namespace ModuleManager
         public string _category;
         
         private DispatcherTimer _progressTimer;
+        private bool _timerUpdate;
 
         private List<string> suportedVidioFiles = new List<string>();
         private List<string> suportedMusicFiles = new List<string>();
@@ -167,7 +168,7 @@ namespace ModuleManager
             setStrings();
             // The category strings set in setStrings are lower case and are matched against these
             // labels.
-            switch (_category.ToLower())
+            switch (_category?.ToLower())
             {
                 case "muvie":
                     videoArrows(ref Muvie, true);
@@ -188,7 +189,7 @@ namespace ModuleManager
         private void OnItemPriorButtonClick(object sender, RoutedEventArgs e)
         {
             setStrings();
-            switch (_category.ToLower())
+            switch (_category?.ToLower())
             {
                 case "muvie":
                     videoArrows(ref Muvie, false);
@@ -637,6 +638,7 @@ namespace ModuleManager
                 _path = stringConversions.ReplaceFirst(_path,'/','\\');
                 Console.WriteLine("Now Playing Path: " + _path);
             }
+            if (_path == null) return;
         
             // The player is stopped before the category is worked out, so the next or previous
             // call always starts a fresh Play.
@@ -655,8 +657,8 @@ namespace ModuleManager
                 _category = "photos";
             }else
             {
-                // Case-insensitive check for common episode indicators
-                if (System.Text.RegularExpressions.Regex.IsMatch(_path, @"\b(E|EP|Ep|e|ep)\d+\b", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+                // Case-insensitive check for common episode indicators, such as E01, EP01 or S01E01
+                if (VideoSeparator.Episode.IsMatch(_path))
                 {
                     _category = "serie";
                 }
@@ -690,17 +692,17 @@ namespace ModuleManager
                 return;
             }
 
-            Media media = null;
+            string link = null;
 
             if (next)
             {
-                // Next stops at the last item (media stays null and a message is shown), while
+                // Next stops at the last item (link stays null and a message is shown), while
                 // previous wraps around.
                 if (index + 1 < items.Count)
                 {
                     var nextLink = items[index + 1]?.getLink();
                     if (!string.IsNullOrEmpty(nextLink))
-                        media = new Media(_libVLC, nextLink);
+                        link = nextLink;
                 }
             }
             else
@@ -711,12 +713,12 @@ namespace ModuleManager
                 var nextLink = items[prevIndex]?.getLink();
                 Console.WriteLine(nextLink);
                 if (!string.IsNullOrEmpty(nextLink))
-                    media = new Media(_libVLC, nextLink);
+                    link = nextLink;
                 
             }
 
-            if (media != null)
-                _mediaPlayer.Play(media);
+            if (link != null)
+                PlayVideo(link);
             else
                 MessageBox.Show("Could not load media. Media or link is null.");
         }
@@ -971,8 +973,8 @@ namespace ModuleManager
         
         private void ItemProgress_OnValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            // Same guard as above: changes made by the timer do not trigger a seek.
-            if (itemProgress.IsMouseOver)
+            // Changes made by the timer do not trigger a seek.
+            if (itemProgress.IsMouseOver && !_timerUpdate)
             {
                 ProgressBarValueChange();
             }
@@ -982,7 +984,9 @@ namespace ModuleManager
         {
             // Player time is in milliseconds and the slider is in seconds, so 65400 ms becomes 65
             // through integer division.
+            _timerUpdate = true;
             itemProgress.Value = timestap/1000;
+            _timerUpdate = false;
             itemProgressVisual.Value = itemProgress.Value;
         }
         

@@ -8,7 +8,7 @@ namespace file_finder__test
     {
         // The episode rule that MainWindow.setStrings uses, so next and previous look in the
         // category the scan put the item in.
-        private static readonly Regex Episode = new Regex(@"\b(E|EP|Ep|e|ep)\d+\b", RegexOptions.IgnoreCase);
+        public static readonly Regex Episode = new Regex(@"\b(S\d+)?(E|EP|Ep|e|ep)\d+\b", RegexOptions.IgnoreCase);
 
         public Task<(List<string> series, List<string> movies)> SeparateVideosAsync(List<string> videoFiles)
         {

@@ -20,7 +20,8 @@ namespace ShadowStream.Tests
         {
             // One word, so the episode rule can't match the temporary folder's own name.
             string root = Path.Combine(Path.GetTempPath(), "ShadowStreamScan" + Guid.NewGuid().ToString("N"));
-            string[] files = { "Show/Season 1/Show E01.mp4", "Show/Season 1/Show.EP02.MKV", "Films/Movie.mp4",
+            string[] files = { "Show/Season 1/Show E01.mp4", "Show/Season 1/Show.EP02.MKV", "Show/Season 1/Show.S01E03.mp4",
+                               "Films/Movie.mp4",
                                "Music/song.mp3", "Music/Deep/tune.WAV", "Pics/photo.jpg", "notes.txt" };
             foreach (var file in files)
             {
@@ -34,10 +35,10 @@ namespace ShadowStream.Tests
                 var (musicFiles, videoFiles, photoFiles) = await new FileClassifier().ClassifyFilesAsync(found, Music, Video, Photo);
                 var (series, movies) = await new VideoSeparator().SeparateVideosAsync(videoFiles);
 
-                Assert.Equal(6, found.Count);
+                Assert.Equal(7, found.Count);
                 Assert.Equal(new[] { "song.mp3", "tune.WAV" }, Names(musicFiles));
                 Assert.Equal(new[] { "photo.jpg" }, Names(photoFiles));
-                Assert.Equal(new[] { "Show E01.mp4", "Show.EP02.MKV" }, Names(series));
+                Assert.Equal(new[] { "Show E01.mp4", "Show.EP02.MKV", "Show.S01E03.mp4" }, Names(series));
                 Assert.Equal(new[] { "Movie.mp4" }, Names(movies));
                 Assert.Empty(await scanner.ScanDriveParallel(Path.Combine(root, "missing")));
             }

@@ -35,9 +35,10 @@ namespace ShadowStream.Modules
                 enc.Frames.Add(BitmapFrame.Create(bitmapImage));
                 enc.Save(outStream);
                 outStream.Seek(0, SeekOrigin.Begin);
-                // The returned Bitmap still depends on outStream, which is disposed when this
-                // block exits.
-                return new Bitmap(outStream);
+                // A Bitmap read from a stream needs that stream for its lifetime, so a copy is
+                // returned before outStream is disposed.
+                using (var image = new Bitmap(outStream))
+                    return new Bitmap(image);
             }
         }
     }

@@ -13,9 +13,10 @@ namespace ShadowStream.Modules
             byte[] imageBytes = Convert.FromBase64String(base64String);
             using (var ms = new MemoryStream(imageBytes))
             {
-                // GDI+ needs the source stream kept open for the Bitmap's lifetime, so the result
-                // must not be used after this stream is disposed.
-                return new System.Drawing.Bitmap(ms);
+                // GDI+ needs the source stream kept open for the Bitmap's lifetime, so a copy is
+                // returned before this stream is disposed.
+                using (var image = new System.Drawing.Bitmap(ms))
+                    return new System.Drawing.Bitmap(image);
             }
         }
 
