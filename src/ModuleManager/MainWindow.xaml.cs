@@ -20,7 +20,7 @@ using TagLib;
 using TagLib.Aac;
 using file_finder__test;
 using ShadowStream.Modules;
-using ShadowStream.ObjecktForJason;
+using ShadowStream.ObjecktForJson;
 using ShadowStream.Views;
 using File = System.IO.File;
 using Path = System.IO.Path;
@@ -290,12 +290,12 @@ namespace ModuleManager
                 
                 log.Log("files sorted");
                 
-                var muviesJS = new List<locJason>();
-                var seriesJS = new List<locJason>();
-                var photosJS = new List<locJason>();
-                var mucicJS = new List<locJason>();
+                var muviesJS = new List<locJson>();
+                var seriesJS = new List<locJson>();
+                var photosJS = new List<locJson>();
+                var mucicJS = new List<locJson>();
                 
-                var jasonToString = new JasonToString();
+                var jsonToString = new JsonToString();
 
                 var movieItems = await ItemCreater(movies, "Muvie", false);
                 foreach (var VARIABLE in movieItems)
@@ -303,38 +303,38 @@ namespace ModuleManager
                     Muvie.addItem(VARIABLE);
                     // The cached entry stores the thumbnail as Base64, so the next start can
                     // rebuild the item without extracting frames again.
-                    muviesJS.Add(new locJason(){path = VARIABLE.getLink(), imageData = jasonToString.BitmapToBase64String(BitmapConversions.BitmapImageToBitmap(VARIABLE.getImage())), type = VARIABLE.getType()});
+                    muviesJS.Add(new locJson(){path = VARIABLE.getLink(), imageData = jsonToString.BitmapToBase64String(BitmapConversions.BitmapImageToBitmap(VARIABLE.getImage())), type = VARIABLE.getType()});
                 }
 
                 var seriesItems = await ItemCreater(series, "Serie", false);
                 foreach (var VARIABLE in seriesItems)
                 {
                     Serie.addItem(VARIABLE);
-                    seriesJS.Add(new locJason(){path = VARIABLE.getLink(), imageData = jasonToString.BitmapToBase64String(BitmapConversions.BitmapImageToBitmap(VARIABLE.getImage())), type = VARIABLE.getType()});
+                    seriesJS.Add(new locJson(){path = VARIABLE.getLink(), imageData = jsonToString.BitmapToBase64String(BitmapConversions.BitmapImageToBitmap(VARIABLE.getImage())), type = VARIABLE.getType()});
                 }
 
                 var photoItems = await ItemCreater(photoFiles, "Photo", true);
                 foreach (var VARIABLE in photoItems)
                 {
                     Photo.addItem(VARIABLE);
-                    photosJS.Add(new locJason(){path = VARIABLE.getLink(), imageData = jasonToString.BitmapToBase64String(BitmapConversions.BitmapImageToBitmap(VARIABLE.getImage())), type = VARIABLE.getType()});
+                    photosJS.Add(new locJson(){path = VARIABLE.getLink(), imageData = jsonToString.BitmapToBase64String(BitmapConversions.BitmapImageToBitmap(VARIABLE.getImage())), type = VARIABLE.getType()});
                 }
 
                 var musicItems = await ItemCreater(musicFiles, "Music", false, true);
                 foreach (var VARIABLE in musicItems)
                 {
                     Music.addItem(VARIABLE);
-                    mucicJS.Add(new locJason(){path = VARIABLE.getLink(), imageData = jasonToString.BitmapToBase64String(BitmapConversions.BitmapImageToBitmap(VARIABLE.getImage())), type = VARIABLE.getType()});
+                    mucicJS.Add(new locJson(){path = VARIABLE.getLink(), imageData = jsonToString.BitmapToBase64String(BitmapConversions.BitmapImageToBitmap(VARIABLE.getImage())), type = VARIABLE.getType()});
                 }
                 
                 log.Log($"scan finished");
-                var jason_Writer = new Jason_Writer("Temp Data");
+                var json_Writer = new Json_Writer("Temp Data");
                 var tasks = new List<Task>()
                 {
-                    jason_Writer.SaveList("Muvies", muviesJS),
-                    jason_Writer.SaveList("Series", seriesJS),
-                    jason_Writer.SaveList("Photos", photosJS),
-                    jason_Writer.SaveList("Music", mucicJS),
+                    json_Writer.SaveList("Muvies", muviesJS),
+                    json_Writer.SaveList("Series", seriesJS),
+                    json_Writer.SaveList("Photos", photosJS),
+                    json_Writer.SaveList("Music", mucicJS),
                 };
 
                 // The four lists are written concurrently. Their names must match the ones
@@ -862,14 +862,14 @@ namespace ModuleManager
         {
             try
             {
-                var jason_Writer = new Jason_Writer("Temp Data");
-                var jasonToString = new JasonToString();
+                var json_Writer = new Json_Writer("Temp Data");
+                var jsonToString = new JsonToString();
                 
                 // Load saved lists from JSON
-                var muvies = await jason_Writer.LoadListAsync("Muvies");
-                var series = await jason_Writer.LoadListAsync("Series");
-                var photos = await jason_Writer.LoadListAsync("Photos");
-                var music = await jason_Writer.LoadListAsync("Music");
+                var muvies = await json_Writer.LoadListAsync("Muvies");
+                var series = await json_Writer.LoadListAsync("Series");
+                var photos = await json_Writer.LoadListAsync("Photos");
+                var music = await json_Writer.LoadListAsync("Music");
                 
                 // The bar's total is the number of cached entries, and CreateItemsFromJson adds
                 // one per entry, including entries whose image fails to load.
@@ -900,18 +900,18 @@ namespace ModuleManager
                 log.Error($"LoadSavedData error: {ex}");
             }
         }
-        private List<Item> CreateItemsFromJson(List<locJason> jsonItems)
+        private List<Item> CreateItemsFromJson(List<locJson> jsonItems)
         {
             return CreateItemsFromJson(jsonItems,false,false);
         }
-        private List<Item> CreateItemsFromJson(List<locJason> jsonItems, bool isPhoto)
+        private List<Item> CreateItemsFromJson(List<locJson> jsonItems, bool isPhoto)
         {
             return CreateItemsFromJson(jsonItems,isPhoto,false);
         }
-        private List<Item> CreateItemsFromJson(List<locJason> jsonItems, bool isPhoto, bool isMusic)
+        private List<Item> CreateItemsFromJson(List<locJson> jsonItems, bool isPhoto, bool isMusic)
         {
             var list = new List<Item>();
-            var jasonToString = new JasonToString();
+            var jsonToString = new JsonToString();
             foreach (var json in jsonItems)
             {
                 BitmapImage bitmap = null;
@@ -920,7 +920,7 @@ namespace ModuleManager
                 {
                     // Try to load image data first (for all types)
                     if (!string.IsNullOrEmpty(json.imageData))
-                        bitmap = BitmapConversions.BitmapToBitmapImage(jasonToString.Base64StringToBitmap(json.imageData));
+                        bitmap = BitmapConversions.BitmapToBitmapImage(jsonToString.Base64StringToBitmap(json.imageData));
 
                     // If imageData is missing and it's music, use default
                     else if (isMusic)

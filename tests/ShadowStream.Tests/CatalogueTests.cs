@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
-using ShadowStream.ObjecktForJason;
+using ShadowStream.ObjecktForJson;
 using Xunit;
 
 namespace ShadowStream.Tests
@@ -15,12 +15,12 @@ namespace ShadowStream.Tests
             string folder = Path.Combine(Path.GetTempPath(), "ShadowStreamData" + Guid.NewGuid().ToString("N"));
             try
             {
-                await new Jason_Writer(folder).SaveList("Muvies", new List<locJason>
+                await new Json_Writer(folder).SaveList("Muvies", new List<locJson>
                 {
-                    new locJason { path = "G:/Films\\Movie.mp4", imageData = "iVBORw0KGgo=", type = "Muvie" }
+                    new locJson { path = "G:/Films\\Movie.mp4", imageData = "iVBORw0KGgo=", type = "Muvie" }
                 });
 
-                var writer = new Jason_Writer(folder);
+                var writer = new Json_Writer(folder);
                 var item = Assert.Single(await writer.LoadListAsync("Muvies"));
                 Assert.Equal(("G:/Films\\Movie.mp4", "iVBORw0KGgo=", "Muvie"), (item.path, item.imageData, item.type));
                 Assert.Empty(await writer.LoadListAsync("Series"));

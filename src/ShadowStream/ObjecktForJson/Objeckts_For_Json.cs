@@ -4,9 +4,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 
-namespace ShadowStream.ObjecktForJason
+namespace ShadowStream.ObjecktForJson
 {
-    public class Jason_Writer
+    public class Json_Writer
     {
         private readonly string _folderPath;
 
@@ -14,7 +14,7 @@ namespace ShadowStream.ObjecktForJason
         /// The folder is relative to the current directory, so the same name can point elsewhere if
         /// that directory changes.
         /// </summary>
-        public Jason_Writer(string folderName = "Temp Data")
+        public Json_Writer(string folderName = "Temp Data")
         {
             _folderPath = Path.Combine(Environment.CurrentDirectory, folderName);
             if (!Directory.Exists(_folderPath))
@@ -25,7 +25,7 @@ namespace ShadowStream.ObjecktForJason
         /// Overwrites any existing list with the same name; listName becomes the file name, so it
         /// must be a valid file name.
         /// </summary>
-        public async Task SaveList(string listName, List<locJason> list)
+        public async Task SaveList(string listName, List<locJson> list)
         {
             Console.WriteLine($"Saving JSON list '{listName}' with {list.Count} items.");
 
@@ -40,15 +40,15 @@ namespace ShadowStream.ObjecktForJason
             Console.WriteLine("Saved JSON to: " + filePath);
         }
 
-        public async Task<List<locJason>> LoadListAsync(string listName)
+        public async Task<List<locJson>> LoadListAsync(string listName)
         {
             string filePath = Path.Combine(_folderPath, listName + ".json");
             // A missing file gives an empty list instead of an error, same as a file holding JSON
             // null.
-            if (!File.Exists(filePath)) return new List<locJason>();
+            if (!File.Exists(filePath)) return new List<locJson>();
 
             string jsonString = await File.ReadAllTextAsync(filePath);
-            return JsonConvert.DeserializeObject<List<locJason>>(jsonString) ?? new List<locJason>();
+            return JsonConvert.DeserializeObject<List<locJson>>(jsonString) ?? new List<locJson>();
         }
 
         public bool ListExists(string listName)
@@ -62,7 +62,7 @@ namespace ShadowStream.ObjecktForJason
     /// <summary>
     /// Public fields are what Newtonsoft.Json serialises, so renaming them changes the JSON keys.
     /// </summary>
-    public class locJason
+    public class locJson
     {
         public string path;
         public string imageData;
@@ -70,7 +70,7 @@ namespace ShadowStream.ObjecktForJason
 
     }
 
-    public class DBJason
+    public class DBJson
     {
         public string name;
         public string path;

@@ -5,7 +5,7 @@ using System.IO;
 
 namespace ShadowStream.Modules
 {
-    public class JasonToString
+    public class JsonToString
     {
         public System.Drawing.Bitmap Base64StringToBitmap(string base64String)
         {
