@@ -13,7 +13,7 @@ using ModuleManager;
 /// </summary>
 public static class VideoFrameExtractor
 {
-    public static BitmapImage GetFrame200(string videoPath)
+    public static BitmapImage GetFrame(string videoPath)
     {
         try
         {

@@ -128,21 +128,21 @@ namespace ModuleManager
             // once.
             string[] extensions =
                 new string[suportedMusicFiles.Count + suportedVidioFiles.Count + suportedPhotoFiles.Count];
-            foreach (var helper in suportedVidioFiles)
+            foreach (var extension in suportedVidioFiles)
             {
-                extensions[i] = helper;
+                extensions[i] = extension;
                 i++;
             }
 
-            foreach (var helper in suportedMusicFiles)
+            foreach (var extension in suportedMusicFiles)
             {
-                extensions[i] = helper;
+                extensions[i] = extension;
                 i++;
             }
 
-            foreach (var helper in suportedPhotoFiles)
+            foreach (var extension in suportedPhotoFiles)
             {
-                extensions[i] = helper;
+                extensions[i] = extension;
                 i++;
             }
 
@@ -247,9 +247,9 @@ namespace ModuleManager
                 switch (option)
                 {
                     case 0:
-                        foreach (var VARIABLE in dirs)
+                        foreach (var drive in dirs)
                         {
-                            var scanResult = await fileScanner.ScanDriveParallel(VARIABLE);
+                            var scanResult = await fileScanner.ScanDriveParallel(drive);
                             tmp.AddRange(scanResult);
                         }
                         break;
@@ -298,33 +298,33 @@ namespace ModuleManager
                 var jsonToString = new JsonToString();
 
                 var movieItems = await ItemCreater(movies, "Muvie", false);
-                foreach (var VARIABLE in movieItems)
+                foreach (var item in movieItems)
                 {
-                    Muvie.addItem(VARIABLE);
+                    Muvie.addItem(item);
                     // The cached entry stores the thumbnail as Base64, so the next start can
                     // rebuild the item without extracting frames again.
-                    muviesJS.Add(new locJson(){path = VARIABLE.getLink(), imageData = jsonToString.BitmapToBase64String(BitmapConversions.BitmapImageToBitmap(VARIABLE.getImage())), type = VARIABLE.getType()});
+                    muviesJS.Add(new locJson(){path = item.getLink(), imageData = jsonToString.BitmapToBase64String(BitmapConversions.BitmapImageToBitmap(item.getImage())), type = item.getType()});
                 }
 
                 var seriesItems = await ItemCreater(series, "Serie", false);
-                foreach (var VARIABLE in seriesItems)
+                foreach (var item in seriesItems)
                 {
-                    Serie.addItem(VARIABLE);
-                    seriesJS.Add(new locJson(){path = VARIABLE.getLink(), imageData = jsonToString.BitmapToBase64String(BitmapConversions.BitmapImageToBitmap(VARIABLE.getImage())), type = VARIABLE.getType()});
+                    Serie.addItem(item);
+                    seriesJS.Add(new locJson(){path = item.getLink(), imageData = jsonToString.BitmapToBase64String(BitmapConversions.BitmapImageToBitmap(item.getImage())), type = item.getType()});
                 }
 
                 var photoItems = await ItemCreater(photoFiles, "Photo", true);
-                foreach (var VARIABLE in photoItems)
+                foreach (var item in photoItems)
                 {
-                    Photo.addItem(VARIABLE);
-                    photosJS.Add(new locJson(){path = VARIABLE.getLink(), imageData = jsonToString.BitmapToBase64String(BitmapConversions.BitmapImageToBitmap(VARIABLE.getImage())), type = VARIABLE.getType()});
+                    Photo.addItem(item);
+                    photosJS.Add(new locJson(){path = item.getLink(), imageData = jsonToString.BitmapToBase64String(BitmapConversions.BitmapImageToBitmap(item.getImage())), type = item.getType()});
                 }
 
                 var musicItems = await ItemCreater(musicFiles, "Music", false, true);
-                foreach (var VARIABLE in musicItems)
+                foreach (var item in musicItems)
                 {
-                    Music.addItem(VARIABLE);
-                    mucicJS.Add(new locJson(){path = VARIABLE.getLink(), imageData = jsonToString.BitmapToBase64String(BitmapConversions.BitmapImageToBitmap(VARIABLE.getImage())), type = VARIABLE.getType()});
+                    Music.addItem(item);
+                    mucicJS.Add(new locJson(){path = item.getLink(), imageData = jsonToString.BitmapToBase64String(BitmapConversions.BitmapImageToBitmap(item.getImage())), type = item.getType()});
                 }
                 
                 log.Log($"scan finished");
@@ -435,7 +435,7 @@ namespace ModuleManager
                     if (!isFoto)
                     {
                         // Run in background thread
-                        var frame = await Task.Run(() => VideoFrameExtractor.GetFrame200(path));
+                        var frame = await Task.Run(() => VideoFrameExtractor.GetFrame(path));
                         frame200 = frame;
                     }
                     else
