@@ -155,9 +155,7 @@ namespace ModuleManager
             {
                 // The button Tag may carry extra data after "||". Only the part before it is the
                 // file path, and a Tag without "||" is used whole.
-                string[] tmp = path.Split("||");
-                string filePath = tmp[0];
-                PlayVideo(filePath);
+                PlayVideo(path.Split("||")[0]);
             }
 
         
@@ -249,17 +247,14 @@ namespace ModuleManager
                     case 0:
                         foreach (var drive in dirs)
                         {
-                            var scanResult = await fileScanner.ScanDriveParallel(drive);
-                            tmp.AddRange(scanResult);
+                            tmp.AddRange(await fileScanner.ScanDriveParallel(drive));
                         }
                         break;
                     case 1:
-                        var scanResult1 = await fileScanner.ScanDriveParallel(dirs[specificOption]);
-                        tmp.AddRange(scanResult1);
+                        tmp.AddRange(await fileScanner.ScanDriveParallel(dirs[specificOption]));
                             break;
                     case 2:
-                        var scanResult2 = await fileScanner.ScanDriveParallel(rootPath);
-                        tmp.AddRange(scanResult2);
+                        tmp.AddRange(await fileScanner.ScanDriveParallel(rootPath));
                         break;
                     
                 }
@@ -430,22 +425,21 @@ namespace ModuleManager
                 await semaphore.WaitAsync();
                 try
                 {
-                    BitmapImage frame200 = null;
+                    BitmapImage frame = null;
 
                     if (!isFoto)
                     {
                         // Run in background thread
-                        var frame = await Task.Run(() => VideoFrameExtractor.GetFrame(path));
-                        frame200 = frame;
+                        frame = await Task.Run(() => VideoFrameExtractor.GetFrame(path));
                     }
                     else
                     {
                         // Load on UI thread directly (BitmapImage must be on UI thread)
                         await Application.Current.Dispatcher.InvokeAsync(() =>
                         {
-                            frame200 = new BitmapImage(new Uri(path, UriKind.Absolute));
-                            frame200.DecodePixelWidth = 150;
-                            frame200.DecodePixelHeight = 100;
+                            frame = new BitmapImage(new Uri(path, UriKind.Absolute));
+                            frame.DecodePixelWidth = 150;
+                            frame.DecodePixelHeight = 100;
                         });
                     }
 
@@ -454,7 +448,7 @@ namespace ModuleManager
                     // video list, so the four creator calls together reach that total.
                     Application.Current.Dispatcher.Invoke(() =>progressScann.UpdateProgress(1));
 
-                    return new Item(path, type, frame200, isFoto, OnItemPlayButtonClick);
+                    return new Item(path, type, frame, isFoto, OnItemPlayButtonClick);
                 }
                 finally
                 {
@@ -674,8 +668,6 @@ namespace ModuleManager
 
         public void videoArrows(ref Catagory catagory, bool next)
         {
-            catagory = catagory;
-
             var items = catagory?.getAllItems();
             if (catagory == null || items == null)
             {
@@ -961,11 +953,9 @@ namespace ModuleManager
         {
             // The XAML Value of 50 raises ValueChanged during InitializeComponent, before the
             // player exists, so a null player is skipped here.
-            if ( sender is Slider && _mediaPlayer != null)
+            if ( sender is Slider slider && _mediaPlayer != null)
             {
-                Slider slider = sender as Slider;
-                int value = Convert.ToInt32(slider.Value);
-                _mediaPlayer.Volume = value;
+                _mediaPlayer.Volume = Convert.ToInt32(slider.Value);
                 log.Log("VolumeChanged");
             }
             
