@@ -984,7 +984,7 @@ namespace ModuleManager
         {
             itemProgressVisual.Value = itemProgress.Value;
             // Seeking happens only while the pointer is over the slider. Timer-driven value
-            // updates therefore move the slider without sending the player back to the same time.
+            // updates never get here, because ItemProgress_OnValueChanged skips them.
             if(itemProgress.IsMouseOver)_mediaPlayer.Time = Convert.ToInt64(itemProgress.Value)*1000;
         }
         
